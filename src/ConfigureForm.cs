@@ -7,11 +7,12 @@ namespace Com.CalvaZa.RemotePayment.NxPayPlugin
     /// <summary>Edits the NxPay source account that Export writes</summary>
     public class ConfigureForm : Form
     {
-        TextBox sourceAccountTextBox = new TextBox { Name = "sourceAccountTextBox", Text = Properties.Settings.Default.SourceAccount, Bounds = new Rectangle(100, 10, 205, 20) };
+        TextBox sourceAccountTextBox = new TextBox { Name = "sourceAccountTextBox", Bounds = new Rectangle(100, 10, 205, 20) };
 
         /// <summary>Default constructor</summary>
         public ConfigureForm()
         {
+            sourceAccountTextBox.Text = Properties.Settings.Default.SourceAccount;
             Button okButton = new Button { Text = "OK", DialogResult = DialogResult.OK, Bounds = new Rectangle(149, 45, 75, 23) };
             okButton.Click += new EventHandler(okButton_Click);
             Button cancelButton = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Bounds = new Rectangle(230, 45, 75, 23) };

@@ -22,7 +22,7 @@ namespace NxPayPlugin.Tests
         List<int> loaded;
         int transmitted;
         Exception logged;
-        string folder = Path.GetTempPath();
+        string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName + Path.DirectorySeparatorChar;
         const string invalidName = "warning: Invalid file name. Please select a file name first.";
 
         /// <summary>Joins the plug-in to this host, which holds the example's checks</summary>
@@ -54,10 +54,11 @@ namespace NxPayPlugin.Tests
         [Fact]
         public void ConfigureStoresTheAccountOnOkOnly()
         {
-            Drive(plugin.Configure, Type("sourceAccountTextBox", "ACC-42", true));
+            string account = Guid.NewGuid().ToString();
+            Drive(plugin.Configure, Type("sourceAccountTextBox", account, true));
             Settings.Default.Reload();
-            Drive(plugin.Configure, form => Assert.Equal("ACC-42", form.Controls["sourceAccountTextBox"].Text), Type("sourceAccountTextBox", "other", false));
-            Assert.Equal("ACC-42", Settings.Default.SourceAccount);
+            Drive(plugin.Configure, form => Assert.Equal(account, form.Controls["sourceAccountTextBox"].Text), Type("sourceAccountTextBox", "other", false));
+            Assert.Equal(account, Settings.Default.SourceAccount);
         }
 
         [Fact]
