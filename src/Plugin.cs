@@ -237,15 +237,21 @@ namespace Com.CalvaZa.RemotePayment.NxPayPlugin
                         worksheet.AutofitColumn(6);
                         worksheet.AutofitColumn(7);
 
-                        // save workbook to selected file
-                        workbook.SaveAs(expForm.FileName);
-                        // Close comes before the engine is disposed so the saved workbook is
-                        // released first.
-                        workbook.Close();
-                        // do not throw error when engine is destroyed
-                        excelEngine.ThrowNotSavedOnDestroy = false;
-                        // destroy engine
-                        excelEngine.Dispose();
+                        try
+                        {
+                            // save workbook to selected file
+                            workbook.SaveAs(expForm.FileName);
+                        }
+                        finally
+                        {
+                            // Close comes before the engine is disposed so the saved workbook is
+                            // released first.
+                            workbook.Close();
+                            // do not throw error when engine is destroyed
+                            excelEngine.ThrowNotSavedOnDestroy = false;
+                            // destroy engine
+                            excelEngine.Dispose();
+                        }
                         // row starts at 1 and is incremented after every written row, so one less
                         // gives the number exported. For example, three unpaid rows leave row at
                         // 4, and this makes it 3.
@@ -388,10 +394,10 @@ namespace Com.CalvaZa.RemotePayment.NxPayPlugin
                 }
 
             }
-            catch (FileLoadException)
+            catch (OleDbException ex) when (ex.Errors[0].SQLState == "3051")
             {
-                // A file that is locked by another process is reported with its own message and
-                // not logged. Every other failure is logged and shown with the exception text.
+                // A file that is locked by another process (Jet's error 3051) is reported with its own
+                // message and not logged. Every other failure is logged and shown with the exception text.
                 host.ShowStopMessage("File is being used by another process or user.", "File is locked");
             }
             catch (Exception ex)
