@@ -244,7 +244,7 @@ namespace Com.CalvaZa.RemotePayment.NxPayPlugin
                         }
                         finally
                         {
-                            // Close comes before the engine is disposed so the saved workbook is
+                            // Close comes before the engine is disposed so the workbook is
                             // released first.
                             workbook.Close();
                             // do not throw error when engine is destroyed
