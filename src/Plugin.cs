@@ -8,7 +8,6 @@ using Com.CalvaZa.RemotePayment.PluginInterface;
 using Syncfusion.XlsIO;
 using System.Data;
 using System.Data.OleDb;
-using System.IO;
 
 namespace Com.CalvaZa.RemotePayment.NxPayPlugin
 {
