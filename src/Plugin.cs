@@ -382,10 +382,10 @@ namespace Com.CalvaZa.RemotePayment.NxPayPlugin
             try
             {
                 DataSet ds = null;
-                OleDbDataAdapter cmd = new OleDbDataAdapter(sql, conn);
+                OleDbDataAdapter adapter = new OleDbDataAdapter(sql, conn);
                 conn.Open();
                 ds = new DataSet();
-                cmd.Fill(ds);
+                adapter.Fill(ds);
                 // check data
                 if (ds != null && ds.Tables.Count > 0)
                 {
